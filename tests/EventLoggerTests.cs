@@ -15,7 +15,7 @@ namespace Intel.RST.HSBS.Common.Tests
         /// <summary>
         /// The names of the three event sources that the logger registers.
         /// </summary>
-        private static readonly string[] sourceNames = new string[]
+        internal static readonly string[] sourceNames = new string[]
         {
             "Rapid Storage Technology Monitoring Service",
             "Rapid Storage Technology Dashboard Add-in",
@@ -27,10 +27,18 @@ namespace Intel.RST.HSBS.Common.Tests
         /// </summary>
         public EventLoggerTests()
         {
-            EventLogger.Instance.DeleteEventLogAndSources();
-            EventLogger.Instance.CreateEventSources();
+            StartNewLog();
             EventLogger.Instance.SetCurrentEventSource(EventLogger.EventSource.Undefined);
             EventLogger.Instance.CurrentLoggingLevel = EventLogEntryType.Error;
+        }
+
+        /// <summary>
+        /// Deletes the log and its sources and creates them again, empty.
+        /// </summary>
+        internal static void StartNewLog()
+        {
+            EventLogger.Instance.DeleteEventLogAndSources();
+            EventLogger.Instance.CreateEventSources();
         }
 
         /// <summary>

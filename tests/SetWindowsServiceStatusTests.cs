@@ -85,8 +85,7 @@ namespace Intel.RST.HSBS.Common.Tests
         [Fact]
         public void SetStatus_LogsAnException()
         {
-            EventLogger.Instance.DeleteEventLogAndSources();
-            EventLogger.Instance.CreateEventSources();
+            EventLoggerTests.StartNewLog();
             EventLogger.Instance.SetCurrentEventSource(EventLogger.EventSource.HSBSService);
 
             new SetWindowsServiceStatus().SetStatus(null, IntPtr.Zero, 0, 0);
@@ -94,7 +93,7 @@ namespace Intel.RST.HSBS.Common.Tests
             EventLogEntry Entry = Assert.Single(EventLoggerTests.Entries());
             Assert.Equal(EventLogEntryType.Error, Entry.EntryType);
             Assert.Equal(100, Entry.InstanceId);
-            Assert.Equal("Rapid Storage Technology Monitoring Service", Entry.Source);
+            Assert.Equal(EventLoggerTests.sourceNames[0], Entry.Source);
             Assert.Contains("System.NullReferenceException", Entry.Message);
         }
     }
