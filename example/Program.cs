@@ -44,6 +44,7 @@ namespace Example
             Logger.SetCurrentEventSource(EventLogger.EventSource.HSBSService);
             Logger.LogEventMessage("The disk on port 2 failed.", EventLogEntryType.Error, 10);
             Logger.LogEventMessage("This is dropped at the Error level.", EventLogEntryType.Information, 11);
+            Logger.CurrentLoggingLevel = EventLogEntryType.Information;
             Logger.LogInformationMessage("The volume is ready.");
             try
             {

@@ -168,8 +168,8 @@ namespace Intel.RST.HSBS.Common
             }
             catch
             {
-                // On failure this returns whatever an earlier successful call left, so it can
-                // still be true after a partial failure on a later call.
+                // A failure can leave some sources missing, even after an earlier successful call.
+                eventSourcesCreated = false;
                 status = eventSourcesCreated;
             }
 
@@ -293,14 +293,18 @@ namespace Intel.RST.HSBS.Common
 
             try
             {
+                // Only writes information events when the logger is in Information mode
+                if (LogCurrentEvent(EventLogEntryType.Information) == false)
+                {
+                    return;
+                }
+
                 // Print event message Information
                 EventText.Append("Event Message:\r\n");
                 EventText.Append(EventMessage);
 
                 // Write the event to the log
                 eventSourceNames.TryGetValue(currentEventSource, out LogSource);
-                // No severity filter is applied here, so information entries are written whatever
-                // the current logging level is.
                 EventLog.WriteEntry(LogSource, EventText.ToString(), EventLogEntryType.Information, 0);
             }
             catch

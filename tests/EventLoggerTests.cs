@@ -73,6 +73,21 @@ namespace Intel.RST.HSBS.Common.Tests
         }
 
         /// <summary>
+        /// A later call that fails returns false, even after an earlier call succeeded.
+        /// </summary>
+        [Fact]
+        public void CreateEventSources_ReturnsFalseWhenALaterCallFails()
+        {
+            EventLog.Delete(EventLogger.Instance.EventLogName);
+            EventLog.CreateEventSource(EventLogger.Instance.EventLogName, "Application");
+
+            bool Created = EventLogger.Instance.CreateEventSources();
+            EventLog.DeleteEventSource(EventLogger.Instance.EventLogName);
+
+            Assert.False(Created);
+        }
+
+        /// <summary>
         /// Deleting removes the log and its sources.
         /// </summary>
         [Fact]
@@ -130,11 +145,16 @@ namespace Intel.RST.HSBS.Common.Tests
         }
 
         /// <summary>
-        /// An information message is written at the Error level too, with the message text alone.
+        /// An information message is dropped at the Error level and written at the Information level,
+        /// with the message text alone.
         /// </summary>
         [Fact]
-        public void LogInformationMessage_WritesWhateverTheLevel()
+        public void LogInformationMessage_WritesOnlyAtTheInformationLevel()
         {
+            EventLogger.Instance.LogInformationMessage("Dropped.");
+            Assert.Empty(Entries());
+
+            EventLogger.Instance.CurrentLoggingLevel = EventLogEntryType.Information;
             EventLogger.Instance.LogInformationMessage("The volume is ready.");
 
             EventLogEntry Entry = Assert.Single(Entries());
